@@ -1,0 +1,967 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows.Markup;
+using System.Reflection;
+using System.Collections;
+using Microsoft.Win32;
+
+namespace WpfApplication3
+{
+    /// <summary>
+    /// Interaction logic for Window1.xaml
+    /// </summary>
+    public partial class Window1 : Window
+    {
+        public Window1()
+        {
+            InitializeComponent();
+            callCounter = 0;
+            ShowJSFFile.Properties.Settings ps = new ShowJSFFile.Properties.Settings();
+            m_fileName.Text = ps.lastFileName;
+            PitchCache2020 = new ViewerCache.ViewDataCache();
+            
+        }
+
+        WriteableBitmap wbP;
+        Int32Rect r32P;
+        byte[] aPixelP;
+        int strideP;
+        int bppP;
+        unsafe private void plotPing(short* data, int count )
+        {
+           WriteableBitmap wb = new WriteableBitmap(500, 200, 96, 96, PixelFormats.Bgra32, null);
+
+        // Calculating information about the bit depth per pixel.
+        // (+7)/8 is used for rounding up to the next byte boundary.
+            int bpp = (wb.Format.BitsPerPixel + 7) / 8;
+
+
+        // Calculate the stride, often called the pitch.
+        // Basically the number of byte to store one line in the image.
+        int stride = wb.PixelWidth * bpp;
+
+
+
+        // Allocate memory for the image.
+            Byte[] aPixel = new Byte[stride * wb.PixelHeight];
+            int l = 0;
+
+
+
+        // Calculation the rectangle that needs to be updates.
+        Int32Rect r32 = new Int32Rect();
+        r32.X = 0;
+        r32.Y = 0;
+        r32.Width = 500;
+        r32.Height = 200;
+        int j;
+        int i;
+        int h;
+
+
+        short dataMax = 10;
+        for (i = 0; i < count; i++)
+        {
+            if (data[i] > dataMax)
+                dataMax = data[i];
+        }
+
+
+        for (i = 0; i < wb.PixelHeight; i++)
+        {
+            if( i == wb.PixelHeight / 5 || i == 2 * wb.PixelHeight / 5 || i == 3 * wb.PixelHeight / 5 || i == 4 * wb.PixelHeight / 5 )
+            { h = 1; }
+
+            else { h = 0; }
+            for ( j = 0; j < wb.PixelWidth; j++)
+            {
+                if (i == 0 || i == wb.PixelHeight - 1 || j == 0 || j == wb.PixelWidth - 1)
+                {
+
+                    aPixel[l++] = 0; aPixel[l++] = 0; aPixel[l++] = 200; aPixel[l++] = 255;
+                }
+                else if (h == 1)
+                {
+                    aPixel[l++] = 0; aPixel[l++] = 100; aPixel[l++] = 0; aPixel[l++] = 255;
+                }
+                else
+                {
+                    aPixel[l++] = 0; aPixel[l++] = 0; aPixel[l++] = 0; aPixel[l++] = 0;
+
+                }
+            }
+        }
+
+
+        int x;
+        int y;
+
+        for (i = 0; i < count; i++)
+        {
+            x = i * wb.PixelWidth / count;
+            y = data[i] * wb.PixelHeight / dataMax;
+
+            if (x >= 0 && x < wb.PixelWidth)
+                if (y >= 0 && y < wb.PixelHeight)
+                {
+                    l = stride * (wb.PixelHeight - 1 - y) + x * bpp;
+                    aPixel[l] = 0; aPixel[l + 1] = 0; aPixel[l + 2] = 0; aPixel[l + 3] = 255;
+                }
+        }
+
+            wb.WritePixels(r32, aPixel, stride, 0);
+            image1.Source = wb;
+
+        }
+        unsafe private void plotPing(int* data, int count)
+        {
+            WriteableBitmap wb = new WriteableBitmap(500, 200, 96, 96, PixelFormats.Bgra32, null);
+
+            // Calculating information about the bit depth per pixel.
+            // (+7)/8 is used for rounding up to the next byte boundary.
+            int bpp = (wb.Format.BitsPerPixel + 7) / 8;
+
+
+            // Calculate the stride, often called the pitch.
+            // Basically the number of byte to store one line in the image.
+            int stride = wb.PixelWidth * bpp;
+
+
+
+            // Allocate memory for the image.
+            Byte[] aPixel = new Byte[stride * wb.PixelHeight];
+            int l = 0;
+
+
+
+            // Calculation the rectangle that needs to be updates.
+            Int32Rect r32 = new Int32Rect();
+            r32.X = 0;
+            r32.Y = 0;
+            r32.Width = 500;
+            r32.Height = 200;
+            int j;
+            int i;
+            int h;
+
+
+            int dataMax = 10;
+            for (i = 0; i < count; i++)
+            {
+                if (data[i] > dataMax)
+                    dataMax = data[i];
+            }
+
+
+            for (i = 0; i < wb.PixelHeight; i++)
+            {
+                if (i == wb.PixelHeight / 5 || i == 2 * wb.PixelHeight / 5 || i == 3 * wb.PixelHeight / 5 || i == 4 * wb.PixelHeight / 5)
+                { h = 1; }
+
+                else { h = 0; }
+                for (j = 0; j < wb.PixelWidth; j++)
+                {
+                    if (i == 0 || i == wb.PixelHeight - 1 || j == 0 || j == wb.PixelWidth - 1)
+                    {
+
+                        aPixel[l++] = 0; aPixel[l++] = 0; aPixel[l++] = 200; aPixel[l++] = 255;
+                    }
+                    else if (h == 1)
+                    {
+                        aPixel[l++] = 0; aPixel[l++] = 100; aPixel[l++] = 0; aPixel[l++] = 255;
+                    }
+                    else
+                    {
+                        aPixel[l++] = 0; aPixel[l++] = 0; aPixel[l++] = 0; aPixel[l++] = 0;
+
+                    }
+                }
+            }
+
+
+            int x;
+            int y;
+
+            for (i = 0; i < count; i++)
+            {
+                x = i * wb.PixelWidth / count;
+                y = data[i] * wb.PixelHeight / dataMax;
+
+                if (x >= 0 && x < wb.PixelWidth)
+                    if (y >= 0 && y < wb.PixelHeight)
+                    {
+                        l = stride * (wb.PixelHeight - 1 - y) + x * bpp;
+                        aPixel[l] = 0; aPixel[l + 1] = 0; aPixel[l + 2] = 0; aPixel[l + 3] = 255;
+                    }
+            }
+
+            wb.WritePixels(r32, aPixel, stride, 0);
+            image1.Source = wb;
+
+        }
+
+        //80: Sonar Data View
+        //2020: Pitch and Roll Chart
+        private void OnSelectMessageType(object sender, RoutedEventArgs e)
+        {
+            Type myType = null;
+
+            CBField.Items.Clear();
+            if (CBChartType.SelectedItem == PitchRoll2020)
+            {
+                myType = typeof(SonarIncludes.PitchRollDataType);
+                FieldInfo[] a = myType.GetFields();
+                foreach (FieldInfo f in a)
+                {
+                    CBField.Items.Add(f.Name);
+                }
+            }
+            else if (CBChartType.SelectedItem == Sonar80)
+            {
+                myType = typeof(SonarIncludes.JSFDataType);
+
+                FieldInfo[] a = myType.GetFields();
+                foreach (FieldInfo f in a)
+                {
+                    CBField.Items.Add(f.Name);
+                }
+                CBField.Items.Add("Max");
+                CBField.Items.Add("Average");
+                
+            }
+
+            else if (CBChartType.SelectedItem == PressureSensor2060)
+            {
+                myType = typeof(SonarIncludes.DEVPressureType);
+
+                FieldInfo[] a = myType.GetFields();
+                foreach (FieldInfo f in a)
+                {
+                    CBField.Items.Add(f.Name);
+                }
+
+            }
+
+            else if (CBChartType.SelectedItem == DopplerVelocityLog2080)
+            {
+                myType = typeof(SonarIncludes.DEVDVLType);
+
+                FieldInfo[] a = myType.GetFields();
+                foreach (FieldInfo f in a)
+                {
+                    CBField.Items.Add(f.Name);
+                }
+            }
+            else if (CBChartType.SelectedItem == SituationMessage2090)
+            {
+                myType = typeof(SonarIncludes.DEVSituationType);
+
+                FieldInfo[] a = myType.GetFields();
+                foreach (FieldInfo f in a)
+                {
+                    CBField.Items.Add(f.Name);
+                }
+            }
+            else if (CBChartType.SelectedItem == SAS86)
+            {
+                myType = typeof(SonarIncludes.SASDataType);
+                FieldInfo[] a = myType.GetFields();
+                foreach (FieldInfo f in a)
+                {
+                    CBField.Items.Add(f.Name);
+                }
+            }
+        }
+
+        private void buttonImage_Click(object sender, RoutedEventArgs e)
+        {
+            ViewerCache.ViewDataCache dataCache = new ViewerCache.ViewDataCache();
+
+            BuildCache( dataCache );
+            SetCacheFieldLable(dataCache );
+
+            if (dataCache.getDataList().Count > 0)
+            {
+                ViewerCache.ViewDataItem si = dataCache.getStartItem();
+                ViewerCache.ViewDataItem ei = dataCache.getEndItem();
+                uint ui = (ei.time - si.time) * 1000 + (ei.milliseconds - si.milliseconds);
+
+                if (ui <= 0)
+                {
+                    MessageBox.Show("Wrong Timestamp in this type of Message");
+                }
+
+                 checkKeyIncrease(dataCache);
+                 pitchWindow = new ShowJSFFile.ChartViewer(dataCache);
+                 pitchWindow.Show();
+             
+            }
+            else if (dataCache.getDataList().Count <= 0)
+            {
+                MessageBox.Show("No Message of this type in JSF file");
+            }
+             
+        }
+
+        private void checkKeyIncrease(ViewerCache.ViewDataCache dataCache)
+        {
+            if (CBChartType.SelectedItem == Sonar80)
+            {
+                if (dataCache.isValidate() == false)
+                {
+                    if (CBField.SelectedItem.ToString() == "groupCoordX" || CBField.SelectedItem.ToString() == "groupCoordY" || CBField.SelectedItem.ToString() == "pingNum")
+                        MessageBox.Show("The time does not increase correctly");
+                    else
+                        MessageBox.Show("The ping number does not increase correctly");
+                }
+            }
+        }
+
+        private void PlotPitchData()
+        {
+            CreatePlotBitmap();
+            if ( ! PitchCache2020.isPitchCached() )
+            {
+                InitializeCache(ViewerCache.CacheDataType.CacheType_Pitch2020);
+            }
+            if(PitchCache2020.getDataList().Count > 0 )
+                DrawPitchImage();
+        }
+
+        private void DrawPitchImage()
+        {
+
+            long x;
+            long y;
+
+            long datax = 0;
+
+            ViewerCache.ViewDataItem si = PitchCache2020.getStartItem();
+
+            ViewerCache.ViewDataItem ei = PitchCache2020.getEndItem();
+            ArrayList al = PitchCache2020.getDataList();
+
+            uint ui = (ei.time - si.time) * 1000 + (ei.milliseconds - si.milliseconds);
+            foreach (Object o in al)
+            {
+                ViewerCache.ViewDataItem di = (ViewerCache.ViewDataItem)o;
+                x = (di.time - si.time) * 1000 + (di.milliseconds - si.milliseconds);
+                x = (x * wbP.PixelWidth) / ui;
+                y = di.value * wbP.PixelHeight / PitchCache2020.getMaxValue();
+
+                if (x >= 0 && x < wbP.PixelWidth)
+                    if (y >= 0 && y < wbP.PixelHeight)
+                    {
+                        datax = strideP * (wbP.PixelHeight - 1 - y) + x * bppP;
+                        aPixelP[datax] = 0; aPixelP[datax + 1] = 0; aPixelP[datax + 2] = 0; aPixelP[datax + 3] = 255;
+                    }
+            }
+
+
+            wbP.WritePixels(r32P, aPixelP, strideP, 0);
+            image1.Source = wbP;
+        }
+
+        private bool isTypeValid(int msgType, ViewerCache.CacheDataType viewType)
+        {
+            bool isValid = false;
+            if (msgType == 2020 && viewType == ViewerCache.CacheDataType.CacheType_Pitch2020)
+            {
+                isValid = true;
+            }
+            return isValid;
+        }
+        private bool isTypeValid(int msgType)
+        {
+            bool isValid = false;
+            if (msgType == 2020 && CBChartType.SelectedItem == PitchRoll2020)
+            {
+                isValid = true;
+            }
+            if (msgType == 80 && CBChartType.SelectedItem == Sonar80)
+            {
+                isValid = true;
+            }
+            if (msgType == 2080 && CBChartType.SelectedItem == DopplerVelocityLog2080)
+            {
+                isValid = true;
+            }
+            if (msgType == 2060 && CBChartType.SelectedItem == PressureSensor2060)
+            {
+                isValid = true;
+            }
+            if (msgType == 2090 && CBChartType.SelectedItem == SituationMessage2090)
+            {
+                isValid = true;
+            }
+            if (msgType == 86 && CBChartType.SelectedItem == SAS86)
+            {
+                isValid = true;
+            }
+            return isValid;
+        }
+
+        private void BuildCache(ViewerCache.ViewDataCache dataCache)
+        {
+            try
+            {
+                curFid = File.OpenRead(fName);
+            }
+            catch (System.Exception)
+            {
+                return;
+            }
+            try
+            {
+
+                foreach (Object o in treeView1.Items)
+                {
+                    if (o is TreeViewItem)
+                    {
+                        TreeViewItem tvi = (TreeViewItem)o;
+
+                        foreach (Object o2 in tvi.Items)
+                        {
+                            if (o2 is string)
+                            {
+                                string ts = (string)o2;
+                                if (ts.IndexOf("Msg") == 0)
+                                {
+                                    int iPos = ts.IndexOf(' ', 4);
+                                    if (iPos > 4)
+                                    {
+                                        string sMsgType = ts.Substring(4, iPos - 4);
+                                        int iMsgType = Convert.ToInt32(sMsgType);
+                                        if (isTypeValid(iMsgType))
+                                        {
+                                            iPos = ts.IndexOf("Offset");
+                                            if (iPos > 0)
+                                            {
+                                                string sOffset = ts.Substring(iPos + 6, ts.Length - iPos - 6);
+                                                long lOffset = Convert.ToInt64(sOffset);
+
+                                                if (lOffset >= 0 && lOffset < 10000000000L)
+                                                {
+                                                    if (curFid != null)
+                                                    {
+                                                        curFid.Seek(lOffset, SeekOrigin.Begin);
+                                                        readMessage();
+                                                        AddCacheList(dataCache);
+                                                    }
+
+                                                }
+                                            }
+                                        }
+
+                                    }
+                                }
+
+                            }
+                        }
+                    }
+                }
+            }
+            catch(Exception exc)
+            {
+                exc.ToString();
+            }
+            curFid.Close();
+            curFid = null;
+            PitchCache2020.finishCache();
+        }
+
+        private void InitializeCache(ViewerCache.CacheDataType type)
+        {
+            try
+            {
+                curFid = File.OpenRead(fName);
+            }
+            catch (System.Exception)
+            {
+                return;
+            }
+            try
+            {
+
+                foreach (Object o in treeView1.Items)
+                {
+                    if (o is TreeViewItem)
+                    {
+                        TreeViewItem tvi = (TreeViewItem)o;
+
+                        foreach (Object o2 in tvi.Items)
+                        {
+                            if (o2 is string)
+                            {
+                                string ts = (string)o2;
+                                if (ts.IndexOf("Msg") == 0)
+                                {
+                                    int iPos = ts.IndexOf(' ', 4);
+                                    if (iPos > 4)
+                                    {
+                                        string sMsgType = ts.Substring(4, iPos - 4);
+                                        int iMsgType = Convert.ToInt32(sMsgType);
+                                        if (isTypeValid(iMsgType, type))
+                                        {
+                                            iPos = ts.IndexOf("Offset");
+                                            if (iPos > 0)
+                                            {
+                                                string sOffset = ts.Substring(iPos + 6, ts.Length - iPos - 6);
+                                                long lOffset = Convert.ToInt64(sOffset);
+
+                                                if (lOffset >= 0 && lOffset < 10000000000L)
+                                                {
+                                                    if (curFid != null)
+                                                    {
+                                                        curFid.Seek(lOffset, SeekOrigin.Begin);
+                                                        readMessage();
+                                                        AddToCacheList(type);
+                                                    }
+
+                                                }
+                                            }
+                                        }
+
+                                    }
+                                }
+
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception exc)
+            {
+                exc.ToString();
+            }
+            curFid.Close();
+            curFid = null;
+            PitchCache2020.finishCache();
+        }
+        private void SetCacheFieldLable(ViewerCache.ViewDataCache dataCache)
+        {
+            string type = CBChartType.SelectedItem.ToString();
+            int tempIndex = type.IndexOf(":");
+            if (tempIndex >= 0)
+                type = type.Substring(type.IndexOf(":") + 1);
+            dataCache.setTitle(type + ":" + CBField.SelectedItem.ToString());
+            if (CBChartType.SelectedItem == PitchRoll2020)
+            {
+                dataCache.setFieldName("Second", CBField.SelectedItem.ToString());
+            }
+            else if (CBChartType.SelectedItem == Sonar80)
+            {
+                if (CBField.SelectedItem.ToString() == "groupCoordX" || CBField.SelectedItem.ToString() == "groupCoordY") {
+                    dataCache.setFieldName(CBField.SelectedItem.ToString(), CBField.SelectedItem.ToString());
+                
+                } else if (CBField.SelectedItem.ToString() == "pingNum")
+                {
+                    dataCache.setFieldName("Second", CBField.SelectedItem.ToString());
+                }
+                else
+                {
+                    dataCache.setFieldName("Ping Number", CBField.SelectedItem.ToString());
+                }
+            }
+
+            else if (CBChartType.SelectedItem == DopplerVelocityLog2080)
+            {
+                dataCache.setFieldName("Second", CBField.SelectedItem.ToString());
+
+            }
+            else if (CBChartType.SelectedItem == PressureSensor2060)
+            {
+
+                dataCache.setFieldName("Second", CBField.SelectedItem.ToString());
+            }
+            else if (CBChartType.SelectedItem == SituationMessage2090)
+            {
+                if (CBField.SelectedItem.ToString() == "latitude" || CBField.SelectedItem.ToString() == "longitude")
+                    dataCache.setFieldName(CBField.SelectedItem.ToString(), CBField.SelectedItem.ToString());
+                else
+                    dataCache.setFieldName("Second", CBField.SelectedItem.ToString());
+            }
+            else if (CBChartType.SelectedItem == SAS86)
+            {
+                if (CBField.SelectedItem.ToString() == "latitude" || CBField.SelectedItem.ToString() == "longitude")
+                    dataCache.setFieldName(CBField.SelectedItem.ToString(), CBField.SelectedItem.ToString());
+                else
+                    dataCache.setFieldName("Second", CBField.SelectedItem.ToString());
+            }
+        }
+        private void CreatePlotBitmap()
+        {
+            wbP = new WriteableBitmap(500, 200, 96, 96, PixelFormats.Bgra32, null);
+            int l = 0;
+
+
+
+            // Calculating information about the bit depth per pixel.
+            // (+7)/8 is used for rounding up to the next byte boundary.
+            bppP = (wbP.Format.BitsPerPixel + 7) / 8;
+
+            // Calculate the stride, often called the pitch.
+            // Basically the number of byte to store one line in the image.
+            strideP = wbP.PixelWidth * bppP;
+
+            // Allocate memory for the image.
+            aPixelP = new Byte[strideP * wbP.PixelHeight];
+
+
+
+            // Calculation the rectangle that needs to be updates.
+            r32P = new Int32Rect();
+            r32P.X = 0;
+            r32P.Y = 0;
+            r32P.Width = 500;
+            r32P.Height = 200;
+            int j;
+            int i;
+            int h;
+
+            for (i = 0; i < wbP.PixelHeight; i++)
+            {
+                if (i == wbP.PixelHeight / 5 || i == 2 * wbP.PixelHeight / 5 || i == 3 * wbP.PixelHeight / 5 || i == 4 * wbP.PixelHeight / 5)
+                { h = 1; }
+
+                else { h = 0; }
+                for (j = 0; j < wbP.PixelWidth; j++)
+                {
+                    if (i == 0 || i == wbP.PixelHeight - 1 || j == 0 || j == wbP.PixelWidth - 1)
+                    {
+
+                        aPixelP[l++] = 0; aPixelP[l++] = 0; aPixelP[l++] = 200; aPixelP[l++] = 255;
+                    }
+                    else if (h == 1)
+                    {
+                        aPixelP[l++] = 0; aPixelP[l++] = 100; aPixelP[l++] = 0; aPixelP[l++] = 255;
+                    }
+                    else
+                    {
+                        aPixelP[l++] = 0; aPixelP[l++] = 0; aPixelP[l++] = 0; aPixelP[l++] = 0;
+
+                    }
+                }
+            }
+        }
+        private void displayImage()
+        {
+            callCounter++;
+          double he;
+          double wi;
+
+            WriteableBitmap wb = new WriteableBitmap(100, 100, 96, 96, PixelFormats.Bgra32, null);
+            // Calculating information about the bit depth per pixel.
+            // (+7)/8 is used for rounding up to the next byte boundary.
+            int bpp = (wb.Format.BitsPerPixel + 7) / 8;
+            // Calculate the stride, often called the pitch.
+            // Basically the number of byte to store one line in the image.
+            int stride = wb.PixelWidth * bpp;
+
+
+
+            // Allocate memory for the image.
+            Byte[] aPixel = new Byte[stride * wb.PixelHeight];
+
+
+
+            // Calculation the rectangle that needs to be updates.
+
+            int l = 0;
+            int j;
+            int i;
+            for (i = 0; i < wb.PixelHeight; i++)
+            {
+               
+                for (j = 0; j < wb.PixelWidth; j++)
+                {
+                    
+
+                    if ((callCounter & 1) == 0)
+                    {
+                        aPixel[l++] = (byte)j; aPixel[l++] = (byte)i; aPixel[l++] = (byte)0;
+                }
+                else
+                {
+                    aPixel[l++] = (byte)j; aPixel[l++] = (byte)0; aPixel[l++] = (byte)i;
+                    
+                }
+                    aPixel[l++] = (byte)255;
+
+            }
+        }
+        Int32Rect r32 = new Int32Rect();
+        r32.X = 0;
+            r32.Y = 0;
+            r32.Width = 100;
+            r32.Height = 100;
+
+            wb.WritePixels(r32, aPixel, stride, 0);
+            ImageDrawing idr = new ImageDrawing();
+            BitmapImage bim = new BitmapImage();
+            
+
+
+
+            idr.ImageSource = new BitmapImage(
+                new Uri(@"c:\Video00000.jpg"));
+            idr.Rect = new Rect(75, 75, 100, 100);
+                image1.Source = wb;
+          he= image1.Height;
+            wi = image1.Width;
+            string s = "Dims " + wi.ToString()  + " " + he.ToString();
+ 
+        }
+        void addToList()
+        {
+            if (curTvi != null)
+            {
+                curTvi.Header = "Messages " + ((msgCounter / 100) * 100).ToString() + " ... " + msgCounter.ToString();
+                treeView1.Items.Add(curTvi);
+                curTvi = null;
+            }
+        }
+        private unsafe int tryToResync()
+        {
+            byte b1 = 0;
+            byte b2;
+            int off = 0;
+            if (readBytesBufHdr == null)
+                readBytesBufHdr = new byte[sizeof(SonarIncludes.SonarMessageHeaderType)];
+            while (true)
+            {
+                int rdAmt = curFid.Read(readBytesBufHdr, 0, 1);
+                if (rdAmt != 1)
+                {
+                    return -1;
+                }
+                off++;
+                b2 = readBytesBufHdr[0];
+                if (b1 == 1 && b2 == 22)
+                {
+                    curFid.Seek(-2, SeekOrigin.Current);
+                    return off - 2;
+                }
+                b1 = b2;
+            }
+        }
+
+        private string fName;
+        private FileStream curFid;
+
+        private TreeViewItem curTvi;
+        private SonarIncludes.SonarMessageHeaderType Header;
+        private int callCounter;
+        private int msgCounter;
+        private byte[] readBytesBufHdr;
+        private byte[] readBytesBuf;
+        private List<int> excludeList;
+        private ViewerCache.ViewDataCache PitchCache2020;
+
+        private ShowJSFFile.ChartViewer pitchWindow;
+        #region Others
+
+        private void buildList()
+        {
+
+            treeView1.Items.Clear();
+
+            fName = m_fileName.Text;
+
+            treeView1.Items.Add("File: " + fName);
+
+            msgCounter = 0;
+            int saveRd;
+            int rdAmt;
+            long offset = 0;
+
+             excludeList = new List<int>();
+            string ts = exclude.Text;
+            string curNum = string.Empty;
+            for (int i = 0; i < ts.Length; i++)
+            {
+                bool foundSep = false;
+                if (ts[i] >= '0' && ts[i] <= '9')
+                    curNum += ts[i];
+                else
+                    foundSep = true;
+                if (i == ts.Length - 1)
+                    foundSep = true;
+                if (foundSep == true)
+                {
+                    if (curNum.Length > 0)
+                    {
+                        int cnt = int.Parse(curNum);
+                        excludeList.Add(cnt);
+                    }
+                    curNum = string.Empty;
+
+                }
+            }
+            while (true)
+            {
+                rdAmt = readMessage();
+                if (rdAmt <= 0)
+                {
+                    if (rdAmt == -2)
+                    {
+                        addToList();
+                        treeView1.Items.Add("Error: File Corrupt at " + offset.ToString());
+                        if (msgCounter < 3)
+                        {
+                            treeView1.Items.Add("Probably not a JSF File");
+                            break;
+                        }
+                        offset += 16;
+                        saveRd = tryToResync();
+                        if (saveRd < 0)
+                        {
+                            rdAmt = -1;
+                        }
+                        else
+                        {
+                            treeView1.Items.Add("Error: File Corrupt at " + offset.ToString() + " resync by " + saveRd.ToString());
+                            offset += saveRd;
+                        }
+
+                    }
+                    if (rdAmt != -2)
+                    {
+                        addToList();
+                        if (rdAmt != 0)
+                        {
+                            treeView1.Items.Add("Error: Invalid Message " + Header.byteCount.ToString());
+                            break;
+                        }
+                        else
+                        {
+
+                            treeView1.Items.Add("OK: End of File Detected");
+                            break;
+                        }
+                    }
+                }
+                if (rdAmt != -2)
+                {
+                    if (Header.startOfMessage != 0x1601)
+                    {
+                        addToList();
+                        treeView1.Items.Add("Error: Invalid Start of Message " + Header.startOfMessage.ToString());
+                        break;
+                    }
+                 
+
+                     if (!excludeMessage(Header.sonarMessage))
+                     {
+
+                        if ((msgCounter % 100) == 99)
+                        {
+                            addToList();
+                        }
+                        if (curTvi == null)
+                        {
+                            curTvi = new TreeViewItem();
+                        }
+                        msgCounter++;
+
+                        curTvi.Items.Add("Msg " + Header.sonarMessage.ToString() + " Chan " +
+                          Header.channel.ToString() + " Sub " + Header.subSystem.ToString() + " Dir " + Header.sonarCommand.ToString() + " Bytes " + Header.byteCount.ToString()
+                          + " Offset " + offset.ToString());
+                    }
+
+                    offset += rdAmt;
+                }
+
+            }
+            addToList();
+            if (curFid != null)
+            {
+                curFid.Close();
+                curFid = null;
+            }
+        }
+        private bool excludeMessage(int id)
+        {
+            foreach (int i in excludeList)
+            {
+                if (id == i)
+                    return true;
+            }
+            return false;
+        }
+        private void buttonTree_Click(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                buildList();
+            }
+            catch (Exception)
+            {
+                MessageBox.Show("Cannot Open File");
+            }
+
+        }
+        private void dumpClass(string title, Type t, Object data)
+        {
+            treeView2.Items.Add("");
+            treeView2.Items.Add(title);
+            treeView2.Items.Add("=============");
+            FieldInfo[] a = t.GetFields();
+            foreach (FieldInfo f in a)
+            {
+                treeView2.Items.Add(f.Name + " : " + f.GetValue(data).ToString());
+                if (f.FieldType.FullName.Substring(0, 7) != "System.")
+                {
+                    Type t2 = f.GetValue(data).GetType();
+                    FieldInfo[] a2 = t2.GetFields();
+                    foreach (FieldInfo f2 in a2)
+                    {
+                        treeView2.Items.Add(" ** " + f2.Name + " : " + f2.GetValue(f.GetValue(data)).ToString());
+                    }
+                }
+            }
+        }
+
+
+
+       
+
+        #endregion
+        private void buttonChooseFile_Click(object sender, RoutedEventArgs e)
+        {
+            OpenFileDialog dlg = new OpenFileDialog();
+            dlg.Filter = "JSF Files|*.jsf";
+            dlg.Title = "Select JSF File to Open";
+            dlg.ShowDialog();
+            if (dlg.FileName.Length > 0)
+            {
+                ShowJSFFile.Properties.Settings s= new ShowJSFFile.Properties.Settings();
+                s.lastFileName = dlg.FileName; 
+                s.Save();
+
+                m_fileName.Text = dlg.FileName;
+            }
+
+        }
+
+        private void buttonLoadFile_Click(object sender, RoutedEventArgs e)
+        {
+
+            try
+            {
+                buildList();
+            }
+            catch
+            {
+                MessageBox.Show("Cannot Open File");
+            }
+        }
+    }
+}
