@@ -2,6 +2,10 @@ using System.Collections;
 
 namespace ViewerCache
 {
+	public enum CacheDataType {
+		CacheType_Pitch2020
+	}
+
 	public class ViewDataItem {
 		public uint time = 0;
 		public uint milliseconds = 0;
