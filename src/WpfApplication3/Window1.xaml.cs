@@ -10,6 +10,8 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Markup;
 using System.Reflection;
 using System.Collections;
+using System.Linq;
+using System.Runtime.InteropServices;
 using Microsoft.Win32;
 
 namespace WpfApplication3
@@ -545,6 +547,123 @@ namespace WpfApplication3
             curFid = null;
             PitchCache2020.finishCache();
         }
+        private Type getRecordType(int msgType)
+        {
+            switch (msgType)
+            {
+                case 80:
+                    return typeof(SonarIncludes.JSFDataType);
+                case 86:
+                    return typeof(SonarIncludes.SASDataType);
+                case 2020:
+                    return typeof(SonarIncludes.PitchRollDataType);
+                case 2060:
+                    return typeof(SonarIncludes.DEVPressureType);
+                case 2080:
+                    return typeof(SonarIncludes.DEVDVLType);
+                case 2090:
+                    return typeof(SonarIncludes.DEVSituationType);
+            }
+            return null;
+        }
+
+        // the record of the message just read, or null when its body is shorter than the record
+        private unsafe object readRecord(Type t)
+        {
+            if (readBytesBuf.Length < Marshal.SizeOf(t))
+                return null;
+            fixed (byte* p = readBytesBuf)
+            {
+                return Marshal.PtrToStructure((IntPtr)p, t);
+            }
+        }
+
+        // the ping's samples behind the 240-byte header; formats 1 and 9 give the magnitude of each real and imaginary pair
+        private int[] getSamples(SonarIncludes.JSFDataType msg)
+        {
+            bool isComplex = msg.dataFormat == 1 || msg.dataFormat == 9;
+            int size = isComplex ? 4 : 2;
+            int[] samples = new int[Math.Min(msg.samples, (readBytesBuf.Length - 240) / size)];
+            for (int i = 0; i < samples.Length; i++)
+            {
+                int re = BitConverter.ToInt16(readBytesBuf, 240 + i * size);
+                int im = isComplex ? BitConverter.ToInt16(readBytesBuf, 242 + i * size) : 0;
+                samples[i] = isComplex ? (int)Math.Sqrt(re * re + im * im) : re;
+            }
+            return samples;
+        }
+
+        private void AddCacheList(ViewerCache.ViewDataCache dataCache)
+        {
+            Type recordType = getRecordType(Header.sonarMessage);
+            object msg = readRecord(recordType);
+            if (msg == null)
+                return;
+            string field = CBField.SelectedItem.ToString();
+            FieldInfo fi = recordType.GetField(field);
+            long value = fi != null ? Convert.ToInt64(fi.GetValue(msg)) : 0;
+            SonarIncludes.TimestampType ts = new SonarIncludes.TimestampType();
+
+            if (msg is SonarIncludes.JSFDataType)
+            {
+                SonarIncludes.JSFDataType ping = (SonarIncludes.JSFDataType)msg;
+                ts = MessageUtility.MessageUtil.getTimeStamp(ping);
+                if (field == "groupCoordX" || field == "groupCoordY")
+                {
+                    dataCache.addNavItem(ts.time, ts.milliseconds, MessageUtility.MessageUtil.getgroupCoordX(ping), MessageUtility.MessageUtil.getgroupCoordY(ping), Header.channel, Header.subSystem);
+                    dataCache.isTimeIncrese();
+                }
+                else if (field == "pingNum")
+                {
+                    dataCache.addItem(ts.time, ts.milliseconds, ping.pingNum, Header.channel, Header.subSystem);
+                    dataCache.isTimeIncrese();
+                }
+                else
+                {
+                    if (field == "Max")
+                        value = getSamples(ping).DefaultIfEmpty().Max();
+                    else if (field == "Average")
+                        value = (long)getSamples(ping).DefaultIfEmpty().Average();
+                    dataCache.addItemWithChannel(ping.pingNum, value, Header.channel, Header.subSystem);
+                    dataCache.isKeyIncreaseWithInterval();
+                }
+                return;
+            }
+
+            if (msg is SonarIncludes.SASDataType)
+            {
+                ts = MessageUtility.MessageUtil.getTimeStamp((SonarIncludes.SASDataType)msg);
+            }
+            else
+            {
+                ts.time = (uint)(int)recordType.GetField("timeSince1970").GetValue(msg);
+                ts.milliseconds = (uint)(int)recordType.GetField("milliseconds").GetValue(msg);
+            }
+            // SAS (86) and Situation (2090): degrees as minutes of arc * 10000
+            if (field == "latitude" || field == "longitude")
+            {
+                dataCache.addNavItem(ts.time, ts.milliseconds, (int)((double)recordType.GetField("longitude").GetValue(msg) * 600000), (int)((double)recordType.GetField("latitude").GetValue(msg) * 600000));
+            }
+            else
+            {
+                dataCache.addItem(ts.time, ts.milliseconds, value);
+            }
+            dataCache.isTimeIncrese();
+        }
+
+        private void AddToCacheList(ViewerCache.CacheDataType type)
+        {
+            if (type == ViewerCache.CacheDataType.CacheType_Pitch2020)
+            {
+                object msg = readRecord(typeof(SonarIncludes.PitchRollDataType));
+                if (msg != null)
+                {
+                    SonarIncludes.PitchRollDataType pr = (SonarIncludes.PitchRollDataType)msg;
+                    PitchCache2020.addItem((uint)pr.timeSince1970, (uint)pr.milliseconds, pr.pitch);
+                }
+            }
+        }
+
         private void SetCacheFieldLable(ViewerCache.ViewDataCache dataCache)
         {
             string type = CBChartType.SelectedItem.ToString();
@@ -728,6 +847,32 @@ namespace WpfApplication3
                 curTvi = null;
             }
         }
+        // reads the next message from curFid: 16 + byteCount, 0 at the end of the file,
+        // -1 for a short header or body, -2 for a bad start of message
+        private unsafe int readMessage()
+        {
+            if (curFid == null)
+                curFid = File.OpenRead(fName);
+            if (readBytesBufHdr == null)
+                readBytesBufHdr = new byte[sizeof(SonarIncludes.SonarMessageHeaderType)];
+            int rdAmt = curFid.Read(readBytesBufHdr, 0, readBytesBufHdr.Length);
+            if (rdAmt == 0)
+                return 0;
+            if (rdAmt < readBytesBufHdr.Length)
+                return -1;
+            fixed (byte* p = readBytesBufHdr)
+            {
+                Header = *(SonarIncludes.SonarMessageHeaderType*)p;
+            }
+            if (Header.startOfMessage != 0x1601)
+                return -2;
+            if (Header.byteCount < 0 || Header.byteCount > curFid.Length - curFid.Position)
+                return -1;
+            readBytesBuf = new byte[Header.byteCount];
+            curFid.Read(readBytesBuf, 0, Header.byteCount);
+            return rdAmt + Header.byteCount;
+        }
+
         private unsafe int tryToResync()
         {
             byte b1 = 0;
@@ -949,6 +1094,60 @@ namespace WpfApplication3
                 m_fileName.Text = dlg.FileName;
             }
 
+        }
+
+        private unsafe void treeView1_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            string ts = e.NewValue as string;
+            if (ts == null || ts.IndexOf("Msg") != 0)
+                return;
+            try
+            {
+                curFid = File.OpenRead(fName);
+                curFid.Seek(Convert.ToInt64(ts.Substring(ts.IndexOf("Offset") + 6)), SeekOrigin.Begin);
+                readMessage();
+                curFid.Close();
+                curFid = null;
+
+                treeView2.Items.Clear();
+                dumpClass("Header", typeof(SonarIncludes.SonarMessageHeaderType), Header);
+                messageBinary.Text = BitConverter.ToString(readBytesBuf);
+                Type recordType = getRecordType(Header.sonarMessage);
+                if (recordType == null)
+                    return;
+                object msg = readRecord(recordType);
+                if (msg == null)
+                    throw new InvalidDataException("Message " + Header.sonarMessage.ToString() + " is shorter than its record");
+                dumpClass(recordType.Name, recordType, msg);
+
+                if (msg is SonarIncludes.JSFDataType)
+                {
+                    SonarIncludes.JSFDataType ping = (SonarIncludes.JSFDataType)msg;
+                    int[] samples = getSamples(ping);
+                    if (ping.dataFormat == 1 || ping.dataFormat == 9)
+                    {
+                        fixed (int* p = samples)
+                        {
+                            plotPing(p, samples.Length);
+                        }
+                    }
+                    else
+                    {
+                        fixed (byte* p = readBytesBuf)
+                        {
+                            plotPing((short*)(p + 240), samples.Length);
+                        }
+                    }
+                }
+                else if (msg is SonarIncludes.PitchRollDataType)
+                {
+                    PlotPitchData();
+                }
+            }
+            catch (Exception exc)
+            {
+                MessageBox.Show(exc.Message);
+            }
         }
 
         private void buttonLoadFile_Click(object sender, RoutedEventArgs e)
