@@ -476,7 +476,7 @@ namespace WpfApplication3
             }
             curFid.Close();
             curFid = null;
-            PitchCache2020.finishCache();
+            dataCache.finishCache();
         }
 
         private void InitializeCache(ViewerCache.CacheDataType type)
@@ -919,6 +919,7 @@ namespace WpfApplication3
             treeView1.Items.Clear();
 
             fName = m_fileName.Text;
+            PitchCache2020 = new ViewerCache.ViewDataCache();
 
             treeView1.Items.Add("File: " + fName);
 
