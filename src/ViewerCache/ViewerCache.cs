@@ -85,7 +85,7 @@ namespace ViewerCache
 		public bool isKeyIncreaseWithInterval() {
 			bool incr=true;
 			if(lastDataItem!=null && currentDataItem!=null) {
-				if(dataList.Count==2) {
+				if(keyInterval==0) {
 					keyInterval = currentDataItem.time - lastDataItem.time;
 					if(keyInterval <= 0)
 					{
