@@ -25,7 +25,7 @@ namespace ShowJSFFile.Tests
         {
             JSFDataType msg = new JSFDataType();
             msg.year = 2009;
-            msg.day = 32;
+            msg.day = 182;
             msg.hour = 12;
             msg.minute = 34;
             msg.second = 56;
@@ -33,7 +33,7 @@ namespace ShowJSFFile.Tests
 
             TimestampType ts = MessageUtil.getTimeStamp(msg);
 
-            Assert.Equal(1233491696u, ts.time); // 2009-02-01 12:34:56 UTC
+            Assert.Equal(1246451696u, ts.time); // 2009-07-01 12:34:56 UTC, summer time in a DST zone
             Assert.Equal(250u, ts.milliseconds);
         }
 
@@ -42,7 +42,7 @@ namespace ShowJSFFile.Tests
         {
             SASDataType msg = new SASDataType();
             msg.year = 2009;
-            msg.month = 2;
+            msg.month = 7;
             msg.day = 1;
             msg.hour = 12;
             msg.minute = 34;
@@ -50,7 +50,7 @@ namespace ShowJSFFile.Tests
 
             TimestampType ts = MessageUtil.getTimeStamp(msg);
 
-            Assert.Equal(1233491696u, ts.time);
+            Assert.Equal(1246451696u, ts.time);
             Assert.Equal(500u, ts.milliseconds);
         }
     }
