@@ -284,6 +284,8 @@ namespace WpfApplication3
 
         private void buttonImage_Click(object sender, RoutedEventArgs e)
         {
+            if (CBChartType.SelectedItem == null || CBField.SelectedItem == null)
+                return;
             ViewerCache.ViewDataCache dataCache = new ViewerCache.ViewDataCache();
 
             BuildCache( dataCache );
