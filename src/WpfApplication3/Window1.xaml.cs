@@ -295,9 +295,9 @@ namespace WpfApplication3
             {
                 ViewerCache.ViewDataItem si = dataCache.getStartItem();
                 ViewerCache.ViewDataItem ei = dataCache.getEndItem();
-                uint ui = (ei.time - si.time) * 1000 + (ei.milliseconds - si.milliseconds);
+                uint deltaTime = (ei.time - si.time) * 1000 + (ei.milliseconds - si.milliseconds);
 
-                if (ui <= 0)
+                if (deltaTime <= 0)
                 {
                     MessageBox.Show("Wrong Timestamp in this type of Message");
                 }
@@ -345,26 +345,26 @@ namespace WpfApplication3
             long x;
             long y;
 
-            long datax = 0;
+            long pixelIndex = 0;
 
             ViewerCache.ViewDataItem si = PitchCache2020.getStartItem();
 
             ViewerCache.ViewDataItem ei = PitchCache2020.getEndItem();
             ArrayList al = PitchCache2020.getDataList();
 
-            uint ui = (ei.time - si.time) * 1000 + (ei.milliseconds - si.milliseconds);
+            uint deltaTime = (ei.time - si.time) * 1000 + (ei.milliseconds - si.milliseconds);
             foreach (Object o in al)
             {
                 ViewerCache.ViewDataItem di = (ViewerCache.ViewDataItem)o;
                 x = (di.time - si.time) * 1000 + (di.milliseconds - si.milliseconds);
-                x = (x * wbP.PixelWidth) / ui;
+                x = (x * wbP.PixelWidth) / deltaTime;
                 y = di.value * wbP.PixelHeight / PitchCache2020.getMaxValue();
 
                 if (x >= 0 && x < wbP.PixelWidth)
                     if (y >= 0 && y < wbP.PixelHeight)
                     {
-                        datax = strideP * (wbP.PixelHeight - 1 - y) + x * bppP;
-                        aPixelP[datax] = 0; aPixelP[datax + 1] = 0; aPixelP[datax + 2] = 0; aPixelP[datax + 3] = 255;
+                        pixelIndex = strideP * (wbP.PixelHeight - 1 - y) + x * bppP;
+                        aPixelP[pixelIndex] = 0; aPixelP[pixelIndex + 1] = 0; aPixelP[pixelIndex + 2] = 0; aPixelP[pixelIndex + 3] = 255;
                     }
             }
 
