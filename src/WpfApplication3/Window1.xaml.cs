@@ -303,8 +303,8 @@ namespace WpfApplication3
                 }
 
                  checkKeyIncrease(dataCache);
-                 pitchWindow = new ShowJSFFile.ChartViewer(dataCache);
-                 pitchWindow.Show();
+                 chartWindow = new ShowJSFFile.ChartViewer(dataCache);
+                 chartWindow.Show();
              
             }
             else if (dataCache.getDataList().Count <= 0)
@@ -912,7 +912,7 @@ namespace WpfApplication3
         private List<int> excludeList;
         private ViewerCache.ViewDataCache PitchCache2020;
 
-        private ShowJSFFile.ChartViewer pitchWindow;
+        private ShowJSFFile.ChartViewer chartWindow;
         #region Others
 
         private void buildList()
