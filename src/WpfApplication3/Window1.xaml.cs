@@ -946,8 +946,8 @@ namespace WpfApplication3
                 {
                     if (curNum.Length > 0)
                     {
-                        int cnt = int.Parse(curNum);
-                        excludeList.Add(cnt);
+                        int msgType = int.Parse(curNum);
+                        excludeList.Add(msgType);
                     }
                     curNum = string.Empty;
 
