@@ -669,9 +669,9 @@ namespace WpfApplication3
         private void SetCacheFieldLable(ViewerCache.ViewDataCache dataCache)
         {
             string type = CBChartType.SelectedItem.ToString();
-            int tempIndex = type.IndexOf(":");
-            if (tempIndex >= 0)
-                type = type.Substring(type.IndexOf(":") + 1);
+            int colonIndex = type.IndexOf(":");
+            if (colonIndex >= 0)
+                type = type.Substring(colonIndex + 1);
             dataCache.setTitle(type + ":" + CBField.SelectedItem.ToString());
             if (CBChartType.SelectedItem == PitchRoll2020)
             {
