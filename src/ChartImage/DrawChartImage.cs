@@ -97,8 +97,6 @@ namespace ChartImage
 			bool plotReady = false;
 
 			ViewDataItem dataItem;
-			ViewDataItem xStart = dataCache.getStartItem();
-			ViewDataItem xEnd = dataCache.getEndItem();
 			long deltaXValue = dataCache.getXMax()-dataCache.getXMin();
 			long deltaYValue = dataCache.getYMax()-dataCache.getYMin();
 
